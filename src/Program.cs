@@ -1,0 +1,10 @@
+namespace CountStock
+{
+    class Program
+    {
+        static void Main()
+        {
+            new Main().main();
+        }
+    }
+}
