@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using MySql.Data.MySqlClient;
+using POSMySQL.POSControl;
+using Xunit;
+
+namespace CountStock.Tests
+{
+    // Runs against the countstock database that db/setup.sh makes; each test writes the rows it reads.
+    public class MaterialUnitTests : IDisposable
+    {
+        private CDBUtil _dbUtil;
+        private MySqlConnection _conn;
+        private MaterialUnit _materialUnit;
+
+        public MaterialUnitTests()
+        {
+            Write("DELETE FROM materials; DELETE FROM unitsmall; DELETE FROM unitlarge; DELETE FROM unitratio");
+            _dbUtil = new CDBUtil();
+            _conn = _dbUtil.EstablishConnection();
+            _materialUnit = new MaterialUnit(_dbUtil, _conn);
+        }
+        public void Dispose()
+        {
+            _conn.Close();
+        }
+
+        private static void Write(string sql, params object[] values)
+        {
+            MySqlConnection conn = new CDBUtil().EstablishConnection();
+            MySqlCommand cmd = new MySqlCommand(sql, conn);
+            for (int i = 0; i < values.Length; i++)
+            {
+                cmd.Parameters.AddWithValue("@p" + i, values[i]);
+            }
+            cmd.ExecuteNonQuery();
+            conn.Close();
+        }
+
+        [Fact]
+        public void GetUnitSmallID_ReturnsTheMaterialsSmallUnit()
+        {
+            Write("INSERT INTO materials VALUES (@p0, @p1), (@p2, @p3)", 1, 3, 2, 4);
+            Assert.Equal(3, _materialUnit.GetUnitSmallID(1));
+        }
+
+        [Fact]
+        public void GetUnitSmallID_IsZeroWithoutRowOrWithNull()
+        {
+            Write("INSERT INTO materials VALUES (@p0, @p1)", 2, DBNull.Value);
+            Assert.Equal(0, _materialUnit.GetUnitSmallID(2));
+            Assert.Equal(0, _materialUnit.GetUnitSmallID(99));
+        }
+
+        [Fact]
+        public void GetUnitRatio_ReturnsNamedConversionsOfTheSmallUnit_AndClosesTheConnection()
+        {
+            Write("INSERT INTO materials VALUES (@p0, @p1)", 1, 3);
+            Write("INSERT INTO unitsmall VALUES (@p0, @p1), (@p2, @p3)", 3, "gram", 4, "piece");
+            Write("INSERT INTO unitlarge VALUES (@p0, @p1), (@p2, @p3)", 7, "kilogram", 8, "sack");
+            // 9 has no unitlarge row and 4 is another small unit: neither comes back.
+            Write("INSERT INTO unitratio VALUES (@p0, 3, 2, 1000), (@p1, 3, 1, 25000), (@p2, 3, 1, 5), (@p3, 4, 1, 12)", 7, 8, 9, 7);
+
+            List<MaterialUnit> units = _materialUnit.GetUnitRatio(1);
+
+            Assert.Equal(new[] { "3 gram 7 kilogram 2 1000", "3 gram 8 sack 1 25000" },
+                units.Select(u => u.UnitSmallId + " " + u.UnitSmallName + " " + u.UnitLargeId + " "
+                    + u.UnitLargeName + " " + u.UnitLargeRatio + " " + u.UnitSmallRatio).OrderBy(s => s));
+            Assert.All(units, u => Assert.Equal("", u.UnitSmallGroup));
+            Assert.Equal(ConnectionState.Closed, _conn.State);
+        }
+
+        [Fact]
+        public void GetUnitRatio_IsEmptyWithoutConversions()
+        {
+            Write("INSERT INTO materials VALUES (@p0, @p1)", 1, 3);
+            Assert.Empty(_materialUnit.GetUnitRatio(1));
+        }
+    }
+}
