@@ -61,7 +61,8 @@ namespace CountStock.Tests
             Write("INSERT INTO unitsmall VALUES (@p0, @p1), (@p2, @p3)", 3, "gram", 4, "piece");
             Write("INSERT INTO unitlarge VALUES (@p0, @p1), (@p2, @p3)", 7, "kilogram", 8, "sack");
             // 9 has no unitlarge row and 4 is another small unit: neither comes back.
-            Write("INSERT INTO unitratio VALUES (@p0, 3, 2, 1000), (@p1, 3, 1, 25000), (@p2, 3, 1, 5), (@p3, 4, 1, 12)", 7, 8, 9, 7);
+            Write("INSERT INTO unitratio VALUES (@p0, @p1, @p2, @p3), (@p4, @p5, @p6, @p7), (@p8, @p9, @p10, @p11), (@p12, @p13, @p14, @p15)",
+                7, 3, 2, 1000, 8, 3, 1, 25000, 9, 3, 1, 5, 7, 4, 1, 12);
 
             List<MaterialUnit> units = _materialUnit.GetUnitRatio(1);
 
