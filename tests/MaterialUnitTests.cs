@@ -17,26 +17,24 @@ namespace CountStock.Tests
 
         public MaterialUnitTests()
         {
-            Write("DELETE FROM materials; DELETE FROM unitsmall; DELETE FROM unitlarge; DELETE FROM unitratio");
             _dbUtil = new CDBUtil();
             _conn = _dbUtil.EstablishConnection();
             _materialUnit = new MaterialUnit(_dbUtil, _conn);
+            Write("DELETE FROM materials; DELETE FROM unitsmall; DELETE FROM unitlarge; DELETE FROM unitratio");
         }
         public void Dispose()
         {
             _conn.Close();
         }
 
-        private static void Write(string sql, params object[] values)
+        private void Write(string sql, params object[] values)
         {
-            MySqlConnection conn = new CDBUtil().EstablishConnection();
-            MySqlCommand cmd = new MySqlCommand(sql, conn);
+            MySqlCommand cmd = new MySqlCommand(sql, _conn);
             for (int i = 0; i < values.Length; i++)
             {
                 cmd.Parameters.AddWithValue("@p" + i, values[i]);
             }
             cmd.ExecuteNonQuery();
-            conn.Close();
         }
 
         [Fact]
