@@ -164,14 +164,20 @@ namespace CountStock
              " JOIN unitlarge a  ON(c.UnitLargeID=a.UnitLargeID)  JOIN unitsmall b  ON (c.UnitSmallID=b.UnitSmallID) " +
                                                           "  WHERE c.unitsmallid=" + UnitSmallID, _conn);
             List<MaterialUnit> materialUnit = new List<MaterialUnit>();
-            while (dbReader.Read())
+            try
             {
-                // The group is left empty because the query does not select it; a NULL in a ratio
-                // or id column makes Convert.ToInt32 return 0.
-                materialUnit.Add(new MaterialUnit(Convert.ToInt32(dbReader["UnitSmallID"]), dbReader["UnitSmallName"].ToString(), "",
-                    Convert.ToInt32(dbReader["UnitLargeID"]), dbReader["UnitLargeName"].ToString(), Convert.ToInt32(dbReader["UnitLargeRatio"]), Convert.ToInt32(dbReader["UnitSmallRatio"])));
+                while (dbReader.Read())
+                {
+                    // The group is left empty because the query does not select it; a NULL in a ratio
+                    // or id column makes Convert.ToInt32 throw, and the reader is still closed.
+                    materialUnit.Add(new MaterialUnit(Convert.ToInt32(dbReader["UnitSmallID"]), dbReader["UnitSmallName"].ToString(), "",
+                        Convert.ToInt32(dbReader["UnitLargeID"]), dbReader["UnitLargeName"].ToString(), Convert.ToInt32(dbReader["UnitLargeRatio"]), Convert.ToInt32(dbReader["UnitSmallRatio"])));
+                }
             }
-            dbReader.Close();
+            finally
+            {
+                dbReader.Close();
+            }
             // Closes the shared connection passed into the constructor, so a later query on this
             // instance or on Main's connection must reopen it first.
             _conn.Close();

@@ -77,5 +77,17 @@ namespace CountStock.Tests
             Write("INSERT INTO materials VALUES (@p0, @p1)", 1, 3);
             Assert.Empty(_materialUnit.GetUnitRatio(1));
         }
+
+        [Fact]
+        public void GetUnitRatio_ClosesTheReaderWhenARowFailsToConvert()
+        {
+            Write("INSERT INTO materials VALUES (@p0, @p1)", 1, 3);
+            Write("INSERT INTO unitsmall VALUES (@p0, @p1)", 3, "gram");
+            Write("INSERT INTO unitlarge VALUES (@p0, @p1)", 7, "kilogram");
+            Write("INSERT INTO unitratio VALUES (@p0, @p1, @p2, @p3)", 7, 3, DBNull.Value, 1000);
+
+            Assert.Throws<InvalidCastException>(() => _materialUnit.GetUnitRatio(1));
+            Assert.Equal(3, _materialUnit.GetUnitSmallID(1));
+        }
     }
 }
