@@ -133,7 +133,7 @@ namespace CountStock
         }
 
         public int GetUnitSmallID(int materialId) {
-            int UnitSmallID = 0;
+            int unitSmallId = 0;
             // The materialId is concatenated into the SQL text; as an int it can only add digits
             // and a sign to the query.
             MySqlDataReader dbReader = _dbUtil.sqlRetrive("SELECT UnitSmallID FROM materials WHERE MaterialID=" + materialId,_conn);
@@ -141,12 +141,12 @@ namespace CountStock
          // the result stays 0.
          while (dbReader.Read()) {
              if (dbReader["UnitSmallID"] != DBNull.Value) {
-                 UnitSmallID = Convert.ToInt32(dbReader["UnitSmallID"]);
+                 unitSmallId = Convert.ToInt32(dbReader["UnitSmallID"]);
              }
                 
          }
          dbReader.Close();
-         return UnitSmallID;
+         return unitSmallId;
         }
 
         /// <summary>
@@ -157,12 +157,12 @@ namespace CountStock
         {
             // A result of 0 still runs the ratio query, which then matches only rows whose
             // unitsmallid is 0.
-            int UnitSmallID = GetUnitSmallID(materialId);
+            int unitSmallId = GetUnitSmallID(materialId);
             // Inner joins drop any ratio row whose large or small unit has no matching name row,
             // so the list holds only fully named conversions.
             MySqlDataReader dbReader = _dbUtil.sqlRetrive("SELECT a.UnitLargeID, a.UnitLargeName, b.UnitSmallID, b.UnitSmallName,  c.UnitLargeRatio, c.UnitSmallRatio  FROM unitratio c " +
              " JOIN unitlarge a  ON(c.UnitLargeID=a.UnitLargeID)  JOIN unitsmall b  ON (c.UnitSmallID=b.UnitSmallID) " +
-                                                          "  WHERE c.unitsmallid=" + UnitSmallID, _conn);
+                                                          "  WHERE c.unitsmallid=" + unitSmallId, _conn);
             List<MaterialUnit> materialUnit = new List<MaterialUnit>();
             try
             {
